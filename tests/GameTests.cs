@@ -120,6 +120,8 @@ public class GameTests
         Assert.False(Left.BobShoot.activeSelf);
         Wait(0.98f);
         Assert.InRange(CooldownBar.sizeDelta.x, 149, 151);
+        Buttons.Right();
+        Assert.False(Right.Bob.activeSelf);
         Wait(1.6f);
         Assert.Equal(0, CooldownBar.sizeDelta.x);
     }
