@@ -108,7 +108,7 @@ namespace UnityEngine
 
         // Copies the hierarchy with its components' public and [SerializeField] fields; references into
         // the original point at the copies. The copy joins the scene and wakes.
-        internal static GameObject Clone(GameObject original, Transform parent)
+        internal static GameObject Clone(GameObject original, Transform parent, Vector3? position = null)
         {
             var map = new Dictionary<Object, Object>();
             var clone = Copy(original, parent, map);
@@ -127,6 +127,7 @@ namespace UnityEngine
                     }
                 }
             }
+            clone.transform.position = position ?? clone.transform.position;
             foreach (var behaviour in map.Values.OfType<MonoBehaviour>())
             {
                 behaviour.Send("Awake");
@@ -170,7 +171,7 @@ namespace UnityEngine
             obj.Destroyed = true;
         }
 
-        private static IEnumerable<MonoBehaviour> Behaviours() => Objects.SelectMany(o => o.Components).OfType<MonoBehaviour>();
+        private static IEnumerable<MonoBehaviour> Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
     }
 }
 

@@ -18,12 +18,7 @@ namespace UnityEngine
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
 
-        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            var clone = Engine.Clone(original, parent);
-            clone.transform.position = position;
-            return clone;
-        }
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, parent, position);
 
         public static void Destroy(Object obj) => Engine.ToDestroy.Add(obj);
 
