@@ -27,7 +27,7 @@ public class SideManager : MonoBehaviour
 
     private Tweener _currentTween;
     
-    private int _activeSide = -1;
+    private int _activeSide = (int)SideType.None;
 
     private bool _isCooldown;
 
