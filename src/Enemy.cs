@@ -62,8 +62,7 @@ public class Enemy : MonoBehaviour
     {
 
         // Lower on screen draws in front: y 1.5 gives order -1500, y -0.2 gives 200.
-        int sortingOrder = Mathf.FloorToInt(transform.position.y * -1000);
-        _sortingGroup.sortingOrder = sortingOrder;
+        _sortingGroup.sortingOrder = Mathf.FloorToInt(transform.position.y * -1000);
     }
 
     /// <summary>
